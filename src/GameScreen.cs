@@ -1,9 +1,7 @@
 using UnityEngine;
 using SynoRel.concurrent;
-using SynoRel.debug;
 using SynoRel.observable;
 using FennoBex.UI;
-using AGUnityEditor;
 using FennoBex;
 using BelteRel.Utilities;
 

@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 using SynoRel.concurrent;
-using SynoRel.debug;
 using SynoRel.observable;
 using FennoBex.UI;
-using AGUnityEditor;
 using FennoBex;
 using System.Collections.Generic;
     

@@ -38,7 +38,7 @@ public class Score
 		string nameIdentifier;
 		JsonData jsonResult = JsonMapper.ToObject (jsonString);
 
-		if (board == Leaderboard.GLOBAL) {
+		if (board == Leaderboard.world) {
 			boardName = "leaderboard";
 			nameIdentifier = "name";
 		} else {
@@ -49,7 +49,7 @@ public class Score
 		List<Score> scoreList = new List<Score> ();
 		for (int i = 0; i < jsonResult ["data"] [boardName].Count; i++) {
 			int rank = 0;
-			if (board == Leaderboard.GLOBAL) {
+			if (board == Leaderboard.world) {
 				rank = (int)jsonResult ["data"] [boardName] [i] ["rank"];
 			} else {
 				rank = i + 1;

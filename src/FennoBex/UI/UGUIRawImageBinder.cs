@@ -1,8 +1,6 @@
 using System;
 using SynoRel.concurrent;
-using SynoRel.context;
 using FennoBex.loader;
-using FennoBex.presenter;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Networking;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SynoRel.concurrent;
-using SynoRel.context;
 using UnityEngine;
 
 namespace FennoBex.UI

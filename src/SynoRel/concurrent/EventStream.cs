@@ -1,4 +1,3 @@
-using SynoRel.functional;
 using FennoBex;
 using UnityEngine;
 
