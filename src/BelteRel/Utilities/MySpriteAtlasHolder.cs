@@ -20,6 +20,17 @@ namespace BelteRel.Utilities
         	}
 		}
 
+		/// <summary>
+		/// Looks the name up in the UI atlas, then in the skin atlases.
+		/// </summary>
+		public static bool tryGetSprite (string spriteName, out Sprite sprite) {
+			sprite = instance.UIAtlas == null ? null : instance.UIAtlas.GetSprite(spriteName);
+			foreach (var atlas in instance.skinAtlases.Values) {
+				if (sprite == null && atlas != null) sprite = atlas.GetSprite(spriteName);
+			}
+			return sprite != null;
+		}
+
 		public void LoadSpriteDict (Dictionary<string, AssetBundle> bundles) {
 
 			foreach (KeyValuePair<string, AssetBundle> bundle in bundles) {

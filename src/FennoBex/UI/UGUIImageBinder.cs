@@ -56,7 +56,7 @@ namespace FennoBex.UI
         private void changeSpriteByName(string spriteName)
         {
             Sprite sprite;
-            if (SpriteAtlasHolder.tryGetSprite(spriteName, out sprite))
+            if (BelteRel.Utilities.MySpriteAtlasHolder.tryGetSprite(spriteName, out sprite))
             {
                 this.myImage.sprite = sprite;
             }

@@ -19,6 +19,7 @@ namespace SynoRel.concurrent
 	public class SerialExecutor : ISerialExecutor
 	{
 		Queue<Procedure> tasks = new Queue<Procedure> ();
+		readonly object gate = new object ();
 
 		public Procedure<A> handleWith<A> (Procedure<A> handler)
 		{
@@ -27,7 +28,7 @@ namespace SynoRel.concurrent
 
 		public void submit (Procedure fn)
 		{
-			lock (tasks) {
+			lock (gate) {
 				tasks.Enqueue (fn);
 			}
 		}
@@ -40,12 +41,14 @@ namespace SynoRel.concurrent
 
 		public bool doRun ()
 		{
-			if (tasks.Count == 0) return false;
-
 			// The queue is swapped so tasks submitted while running go to the next round instead
 			// of extending this one.
-			var temp = tasks;
-			tasks = new Queue<Procedure> ();
+			Queue<Procedure> temp;
+			lock (gate) {
+				if (tasks.Count == 0) return false;
+				temp = tasks;
+				tasks = new Queue<Procedure> ();
+			}
 			while (temp.Count > 0)
 				temp.Dequeue () ();
 
@@ -56,8 +59,9 @@ namespace SynoRel.concurrent
 		{
 			var toBeExecuted = new List<Procedure> (); 
 			// Runs at most n tasks; ones enqueued by those tasks wait for a later call.
-			for (int i = 0; tasks.Count > 0 && i < n; i++)
-				toBeExecuted.Add (tasks.Dequeue ());
+			lock (gate)
+				for (int i = 0; tasks.Count > 0 && i < n; i++)
+					toBeExecuted.Add (tasks.Dequeue ());
 			for (int i = 0; i < toBeExecuted.Count; i++)
 				toBeExecuted[i] ();
 			return toBeExecuted.Count ();

@@ -1,0 +1,153 @@
+// Stands in for UnityEngine.GameObject, Component and Behaviour: components, activation, tags, lookups.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> comps = new List<Component>();
+        internal bool m_Active = true;
+        internal bool isAsset;
+        internal int sceneHandle;
+        public string tag { get; set; } = "Untagged";
+        public int layer;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name, params Type[] components)
+        {
+            m_Name = name;
+            isAsset = Engine.buildingAssets;
+            comps.Add(new Transform { go = this });
+            if (!isAsset) { sceneHandle = Engine.activeScene.handle; Engine.all.Add(this); }
+            foreach (Type t in components) AddComponent(t);
+        }
+
+        public Transform transform { get { return (Transform)comps[0]; } }
+        public GameObject gameObject { get { return this; } }
+        public bool activeSelf { get { return m_Active; } }
+        public bool activeInHierarchy
+        {
+            get { return !isAsset && !destroyed && m_Active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+        }
+        public SceneManagement.Scene scene { get { return Engine.SceneOf(sceneHandle); } }
+        public bool CompareTag(string tag) { return this.tag == tag; }
+
+        public void SetActive(bool value)
+        {
+            if (m_Active == value || destroyed) return;
+            bool was = activeInHierarchy;
+            m_Active = value;
+            Engine.ActivationChanged(this, was);
+        }
+
+        internal void SetScene(int handle)
+        {
+            sceneHandle = handle;
+            foreach (Transform c in transform.children) c.gameObject.SetScene(handle);
+        }
+
+        internal Component Attach(Component c)
+        {
+            c.go = this;
+            comps.Add(c);
+            if (!isAsset && c is MonoBehaviour) Engine.behaviours.Add((MonoBehaviour)c);
+            return c;
+        }
+
+        // [RequireComponent] first, then Awake and OnEnable at once when the object is active.
+        public Component AddComponent(Type type)
+        {
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                    if (req != null && GetComponent(req) == null) AddComponent(req);
+            if (type == typeof(Transform)) return transform;
+            Component c = Attach((Component)Activator.CreateInstance(type, true));
+            if (activeInHierarchy && c is MonoBehaviour) Engine.Activate((MonoBehaviour)c);
+            return c;
+        }
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in comps) if (type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+        public T[] GetComponents<T>()
+        {
+            var list = new List<T>();
+            foreach (Component c in comps) if (c is T) list.Add((T)(object)c);
+            return list.ToArray();
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            T[] all = GetComponentsInChildren<T>(includeInactive);
+            return all.Length > 0 ? all[0] : default(T);
+        }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            Collect(this, includeInactive, list);
+            return list.ToArray();
+        }
+        static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
+        {
+            if (!includeInactive && !go.activeInHierarchy) return;
+            foreach (Component c in go.comps) if (c is T) list.Add((T)(object)c);
+            foreach (Transform child in go.transform.children) Collect(child.gameObject, includeInactive, list);
+        }
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+                if (t.gameObject.activeInHierarchy)
+                    foreach (Component c in t.gameObject.comps) if (c is T) return (T)(object)c;
+            return default(T);
+        }
+
+        public static GameObject Find(string name)
+        {
+            foreach (GameObject go in Engine.all) if (go.activeInHierarchy && go.m_Name == name) return go;
+            return null;
+        }
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            foreach (GameObject go in Engine.all) if (go.activeInHierarchy && go.tag == tag) return go;
+            return null;
+        }
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            return Engine.all.FindAll(go => go.activeInHierarchy && go.tag == tag).ToArray();
+        }
+    }
+
+    public class Component : Object
+    {
+        internal GameObject go;
+        public GameObject gameObject { get { return go; } }
+        public Transform transform { get { return go == null ? null : go.transform; } }
+        public string tag { get { return go.tag; } set { go.tag = value; } }
+        internal override string getName() { return go == null ? m_Name : go.m_Name; }
+        internal override void setName(string value) { if (go == null) m_Name = value; else go.m_Name = value; }
+        public bool CompareTag(string tag) { return go.tag == tag; }
+        public Component GetComponent(Type type) { return go.GetComponent(type); }
+        public T GetComponent<T>() { return go.GetComponent<T>(); }
+        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
+    }
+
+    public class Behaviour : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set { if (m_Enabled != value) { m_Enabled = value; Engine.EnabledChanged(this); } }
+        }
+        public bool isActiveAndEnabled { get { return m_Enabled && go != null && go.activeInHierarchy; } }
+    }
+}
