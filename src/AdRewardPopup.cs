@@ -1,7 +1,7 @@
 using SynoRel.observable;
 using FennoBex.UI;
 using FennoBex.loader;
-using GoogleMobileAds.Api;
+using Ads;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -22,12 +22,10 @@ public class AdRewardPopup : UIPanelElement
 
             // The game continues only once the ad reports its reward.
             watchButton.setLeftClick(() => {
-                RewardedAd.Load(IDMaster.adMobRewardAdUnitId, new AdRequest(), (ad, error) => {
-                    if (ad == null) return;
-                    ad.Show(reward => {
-                        hidePanel();
-                        GameMain.instance.manager.Continue();
-                    });
+                RewardedAd.Show(IDMaster.adMobRewardAdUnitId, watched => {
+                    if (!watched) return;
+                    hidePanel();
+                    GameMain.instance.manager.Continue();
                 });
             });
 

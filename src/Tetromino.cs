@@ -69,7 +69,7 @@ public class Tetromino : MonoBehaviour {
         {
             Debug.Log("Bouncing up!");
             Debug.Log(transform.position);
-            transform.Translate(Vector2.up);
+            transform.Translate(Vector2.up, Space.World);
             Debug.Log(transform.position);
             return true;
         }
@@ -87,7 +87,7 @@ public class Tetromino : MonoBehaviour {
         if (TryDrop())
         {
             
-            transform.Translate(Vector2.down);
+            transform.Translate(Vector2.down, Space.World);
             ProjectGhost();
             return true;
         }
@@ -101,9 +101,9 @@ public class Tetromino : MonoBehaviour {
     /// </summary>
     bool TryDrop()
     {
-        transform.Translate(Vector2.down);
+        transform.Translate(Vector2.down, Space.World);
         bool valid = Board.IsValidPosition(this);
-        transform.Translate(Vector2.up);
+        transform.Translate(Vector2.up, Space.World);
 
         return valid;
     }
@@ -115,10 +115,10 @@ public class Tetromino : MonoBehaviour {
     public bool LockablePosition()
     {
         bool lockable = false;
-        transform.Translate(Vector2.down);
+        transform.Translate(Vector2.down, Space.World);
         if (!Board.IsValidPosition(this))
             lockable = true;
-        transform.Translate(Vector2.up);
+        transform.Translate(Vector2.up, Space.World);
 
         return lockable;
     }
@@ -133,7 +133,7 @@ public class Tetromino : MonoBehaviour {
 
         if (TryMove(translation))
         {
-            transform.Translate(translation);
+            transform.Translate(translation, Space.World);
             ProjectGhost();
             return true;
         }
@@ -146,9 +146,9 @@ public class Tetromino : MonoBehaviour {
     /// </summary>
     bool TryMove(Vector3 translation)
     {
-        transform.Translate(translation);
+        transform.Translate(translation, Space.World);
         bool valid = Board.IsValidPosition(this);
-        transform.Translate(-translation);
+        transform.Translate(-translation, Space.World);
 
         return valid;
     }
@@ -229,10 +229,10 @@ public class Tetromino : MonoBehaviour {
             // advances it.
             Vector2 displacement = wallKick[test, rotationCase];
 
-            transform.Translate(displacement);
+            transform.Translate(displacement, Space.World);
             if (Board.IsValidPosition(this))
                 return true;
-            transform.Translate(-displacement);
+            transform.Translate(-displacement, Space.World);
         }
         // All are blocked
         transform.RotateAround(pivot.position, pivot.forward, -angle);
@@ -319,7 +319,7 @@ public class Tetromino : MonoBehaviour {
         {
             do
             {
-                transform.Translate(Vector2.down);
+                transform.Translate(Vector2.down, Space.World);
 
             } while (TryDrop());
 

@@ -84,15 +84,20 @@ namespace Player {
         if (part != "" && panel.contains (part + ".enable") && !Shown (panel, part + ".enable"))
           continue;
         object value = panel.getProperty (key);
-        if (leaf == "leftClickCallback")
+        if (leaf == "min" || leaf == "max")
+          continue;
+        if (leaf == "value" && panel.contains (part + ".max"))
+          texts.Add (part + "=" + value + "/" + panel.getProperty (part + ".max"));
+        else if (leaf == "leftClickCallback")
           buttons.Add (part);
         else if (value is string || value is int || value is float)
           texts.Add (key + "=" + value);
         else if (value is Sprite sprite && sprite != null)
           texts.Add (key + "=" + sprite.name);
       }
-      return "[" + panel.panelName + "] " + string.Join ("; ", texts) +
-        (buttons.Count > 0 ? " | buttons: " + string.Join (" ", buttons) : "");
+      if (buttons.Count > 0)
+        texts.Add ("buttons: " + string.Join (" ", buttons));
+      return "[" + panel.panelName + "] " + string.Join ("; ", texts);
     }
 
     /// <summary>The whole screen: next and held pieces, the board, sounds since the last call, panels.</summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -9,6 +10,10 @@ namespace Player {
   /// typed command into a touch, a key, a click or an application message, and prints the screen.
   /// </summary>
   static class Program {
+    /// <summary>The finger rests this long after each gesture, as a player's does.</summary>
+    const float restSeconds = 0.2f;
+    static readonly string[] gestures = { "tap", "left", "right", "down", "drop", "hold" };
+
     static void Main () {
       if (Environment.GetEnvironmentVariable ("GAME_SERVER_DATA") == null)
         Environment.SetEnvironmentVariable ("GAME_SERVER_DATA", Path.Combine (AppContext.BaseDirectory, "server.json"));
@@ -26,6 +31,8 @@ namespace Player {
           continue;
         Console.WriteLine ("> " + line.Trim ());
         bool quit = Run (words);
+        if (gestures.Contains (words[0]))
+          StandInHost.RunSeconds (restSeconds);
         Console.Write (Display.Render ());
         if (quit)
           return;

@@ -1,24 +1,13 @@
-// Stands in for the Google Mobile Ads rewarded ad: it loads and plays at once and reports the ad watched to the end.
+// Stands in for the rewarded-ad service: it plays the ad at once and reports it watched to the end.
 using System;
 
-namespace GoogleMobileAds.Api
+namespace Ads
 {
-    public class AdRequest { }
-
-    public class LoadAdError { }
-
-    public class Reward { }
-
-    public class RewardedAd
+    public static class RewardedAd
     {
-        public static void Load(string adUnitId, AdRequest request, Action<RewardedAd, LoadAdError> adLoadCallback)
+        public static void Show(string adUnitId, Action<bool> onClosed)
         {
-            adLoadCallback(new RewardedAd(), null);
-        }
-
-        public void Show(Action<Reward> userRewardEarnedCallback)
-        {
-            userRewardEarnedCallback(new Reward());
+            onClosed(true);
         }
     }
 }

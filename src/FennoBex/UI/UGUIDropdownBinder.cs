@@ -18,8 +18,9 @@ namespace FennoBex.UI
         private Action<object> _changeOptions;
         private Action<object> _changeSelected;
 
-        void Awake()
+        protected override void Awake()
         {
+            base.Awake();
             if (myDropdown.isNull())
             {
                 myDropdown = this.GetComponent<Dropdown>();

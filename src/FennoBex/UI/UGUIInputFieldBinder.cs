@@ -16,8 +16,9 @@ namespace FennoBex.UI
 
         private Action<object> _handleChangeValue;
 
-        void Awake()
+        protected override void Awake()
         {
+            base.Awake();
             if (myInputField.isNull())
             {
                 myInputField = this.GetComponent<InputField>();

@@ -18,7 +18,8 @@ namespace FennoBex.UI
         private System.Action<object> _changeMaxValue;
         private System.Action<object> _changeCurrentValue;
 
-        private void Awake() {
+        protected override void Awake() {
+            base.Awake();
             if(mySlider.isNull()) {
                 mySlider = GetComponent<Slider>();
             }

@@ -13,7 +13,8 @@ namespace FennoBex.UI
 
         private System.Action<object> _changeValue;
 
-        private void Awake() {
+        protected override void Awake() {
+            base.Awake();
             if(myToggle.isNull()) {
                 myToggle = GetComponent<Toggle>();
             }

@@ -13,19 +13,13 @@ namespace SynoRel.observable
 
         /// <summary>
         /// Filtered view that can be built in the middle of a source batch. Items already present
-        /// from that batch are seeded directly, and the later replay of the same batch is skipped
-        /// so they are not added twice.
+        /// from that batch are seeded directly; the view does not get the batch in progress, since
+        /// SmartEvent calls only the registrations live when a fire began.
         /// </summary>
         public class SeededFilteredSeq<T2> : FilteredSeq<T2>
         {
 
-            /// <summary>
-            /// Hash codes of items seeded from the source when no batch is given; later add or
-            /// update notices for these items are ignored.
-            /// </summary>
-            private HashSet<int> seeds = new HashSet<int>();
             private IChangeHandler<int, T2> handler;
-            private int seed;
 
             public SeededFilteredSeq(Seq<T2> origCol,
                 SynoRel.concurrent.Function<T2, Boolean> filter,
@@ -48,9 +42,6 @@ namespace SynoRel.observable
 
                 if (changes != null)
                 {
-                    // The batch's hash code marks which ChangeList has already been applied;
-                    // handleOnChanged skips a batch with the same hash code.
-                    this.seed = changes.GetHashCode();
                     // Removals in the seeding batch are ignored; the starting slots already
                     // reflect the current source contents.
                     changes.process(handleSeedAdd, delegate (int a, T2 b) { }, handleSeedUpdate);
@@ -64,7 +55,6 @@ namespace SynoRel.observable
                         if (c != null && filter(c))
                         {
                             doSeedAdd(i, c);
-                            this.seeds.Add(c.GetHashCode());
                         }
                     }
                 }
@@ -75,12 +65,9 @@ namespace SynoRel.observable
                 return (idx, newValue) =>
                 {
 
-                    // An item seeded at construction is already in the view, so its add notice is
-                    // dropped.
-                    if (!this.seeds.Contains(newValue.GetHashCode()))
-                    {
-                        handleOnAdded(handler)(idx, newValue);
-                    }
+                    // A view made during a notice does not get that notice (SmartEvent calls only
+                    // the registrations live when a fire began), so every notice is new to it.
+                    handleOnAdded(handler)(idx, newValue);
                 };
             }
 
@@ -88,10 +75,6 @@ namespace SynoRel.observable
             {
                 return (idx, oldValue) =>
                 {
-
-                    //Always remove the seeds.
-                    this.seeds.Remove(oldValue.GetHashCode());
-
                     handleOnRemoved(handler)(idx, oldValue);
                 };
             }
@@ -100,26 +83,18 @@ namespace SynoRel.observable
             {
                 return (idx, newValue, oldValue) =>
                 {
-                    if (!seeds.Contains(newValue.GetHashCode()))
-                    {
-                        this.handleOnUpdated(handler)(idx, newValue, oldValue);
-                    }
+                    this.handleOnUpdated(handler)(idx, newValue, oldValue);
                 };
             }
 
             private void handleOnChanged(ChangeList<int, T2> changes)
             {
-                // The batch that seeded this view was already applied in the constructor;
-                // replaying it would duplicate entries.
-                if (changes.GetHashCode() != seed)
-                {
-                    bulkOp.bulk(() =>
-                        changes.process(
-                            handler.onAdd,
-                            handler.onRemove,
-                            handler.onUpdate
-                            ));
-                }
+                bulkOp.bulk(() =>
+                    changes.process(
+                        handler.onAdd,
+                        handler.onRemove,
+                        handler.onUpdate
+                        ));
             }
 
             private void handleSeedAdd(int idx, T2 newValue)

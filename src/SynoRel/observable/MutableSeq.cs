@@ -109,8 +109,9 @@ public class MutableSeq<V>: Seq<V>, BulkChangeEvents<int, V> {
 				// one by one.
 				bulkOp.handler.onRemove(0, list[i]);
 			}
+			// Emptied before the batch goes out, so its listeners see the list as it ends up.
+			list.Clear();
 		});
-		list.Clear();
 	}
 
 	public V this[int idx] {
