@@ -37,7 +37,7 @@ namespace FennoBex
 			
 			executeInThread(() =>
 			{
-				action();
+				try { action(); } catch (Exception e) { p.reject(e); throw; }
 				p.resolve(true);
 			});
 			

@@ -205,7 +205,7 @@ namespace SynoRel.concurrent
 			}
 
 			public Exception exception {
-				get { return promise.value.exception; }
+				get { return promise.value == null ? null : promise.value.exception; }
 			}
 
 			/// <summary>

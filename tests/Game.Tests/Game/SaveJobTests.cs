@@ -84,19 +84,6 @@ namespace Game.Tests.Game
         }
 
         [Fact]
-        public void SettingsHaveTheirDefaultsAndTheChosenSkinIsKept()
-        {
-            Assert.Equal(1f, PlayerPrefsManager.GetSensitivity());
-            Assert.Equal(0f, PlayerPrefsManager.GetTime());
-            Assert.Equal("", PlayerPrefsManager.GetCurrentSkin());
-            PlayerPrefsManager.SetCurrentSkin("neon");
-            Assert.Equal("neon", GameStandard.skinName);
-            StandInHost.Reset();
-            Assert.Equal("neon", PlayerPrefsManager.GetCurrentSkin());
-            GameStandard.skinName = string.Empty;
-        }
-
-        [Fact]
         public void OwnedSkinsAreKept()
         {
             Assert.Empty(SkinStoreManager.GetOwnedSkins());

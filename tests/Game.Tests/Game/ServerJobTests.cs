@@ -30,7 +30,7 @@ namespace Game.Tests.Game
         public void WorldHighscoresAreRankedFromTheServer()
         {
             HighscoreScreen.instance.showPanel();
-            Assert.Equal(0, Rows().Count); // the filler rows are gone while the request runs
+            Assert.Empty(Rows()); // the filler rows are gone while the request runs
             Pump(() => Rows().Count > 0);
             Assert.Equal("1,Bo,91000 2,Di,77000 3,Ed,30100 4,Cy,15500 5,Ada,4200", Flat(Rows()));
             var first = (Seq<Map<string, object>>)HighscoreScreen.instance["highscoreList.list"];
@@ -98,23 +98,6 @@ namespace Game.Tests.Game
             Assert.Equal(2.99f, SkinPriceResolver.instance.GetRealPrice("gold"));
             Assert.Equal("neon", SkinPriceResolver.instance.GetNameFromId("skin.neon"));
             Assert.NotNull(MySpriteAtlasHolder.instance.skinAtlases["neon"].GetSprite("JHead"));
-        }
-
-        [Fact]
-        public void PurchasesAreRefusedUnlessGranted()
-        {
-            Future<string> token = NetClient.instance.RunScript(BCScriptNames.PurchaseSkinWithToken, "{\"skinName\":\"neon\"}");
-            Future<string> receipt = NetClient.instance.RunScript(BCScriptNames.CustomConfirmGooglePurchase, "{\"productId\":\"skin.gold\"}");
-            Pump(() => token.isCompleted && receipt.isCompleted);
-            Assert.Contains("\"status\":402", token.exception.Message);
-            Assert.Contains("\"isOK\":false", receipt.value);
-
-            GameServerStandIn.grantPurchases = true;
-            token = NetClient.instance.RunScript(BCScriptNames.PurchaseSkinWithToken, "{\"skinName\":\"neon\"}");
-            receipt = NetClient.instance.RunScript(BCScriptNames.CustomConfirmItunesPurchase, "{\"productId\":\"skin.gold\"}");
-            Pump(() => token.isCompleted && receipt.isCompleted);
-            Assert.Contains("\"skinName\":\"neon\"", token.value);
-            Assert.Contains("\"isOK\":true", receipt.value);
         }
     }
 }

@@ -26,6 +26,7 @@ namespace Game.Tests.Library
             var seen = new List<string>();
             chained.onComplete(v => seen.Add(v.hasException ? "failed" : "got " + v.value));
             Assert.False(chained.isCompleted);
+            Assert.Null(chained.exception);
             p.resolve(1);
             p.resolve(2);   // only the first completion counts
             Assert.Equal(new[] { "got 20" }, seen);
@@ -56,6 +57,7 @@ namespace Game.Tests.Library
             Assert.Equal(new[] { 3, 4 }, both.value);
             Assert.Equal(7, sum.value);
             Assert.Equal(1f, both.progress);
+            Assert.Empty(FutureWithProgress.sequence<int>().value);
         }
 
         [Fact]
@@ -218,6 +220,9 @@ namespace Game.Tests.Library
             result.onSuccess(ok => ranOn = Thread.CurrentThread.ManagedThreadId);
             for (int i = 0; i < 200 && !result.isCompleted; i++) { Thread.Sleep(5); StandInHost.Frame(); }
             Assert.Equal(mainThread, ranOn);
+            var failed = ThreadUtil.executeInThreadWithFuture(() => { throw new InvalidOperationException("worker"); });
+            for (int i = 0; i < 200 && !failed.isCompleted; i++) { Thread.Sleep(5); StandInHost.Frame(); }
+            Assert.Equal("worker", failed.exception.Message);
             var order = new List<int>();
             executor.submit(() => order.Add(1));
             ThreadUtil.executeInMainThread(() => order.Add(2));
