@@ -6,8 +6,6 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
-
     public static class Application
     {
         /// <summary>Environment variable GAME_DATA_DIR, else a "game-data" folder in the temp folder; created if missing.</summary>
@@ -23,9 +21,7 @@ namespace UnityEngine
             }
         }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
     }
 
     public static class Screen
@@ -37,24 +33,16 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return Engine.deltaTime; } }
-        public static float unscaledDeltaTime { get { return Engine.deltaTime; } }
-        public static float time { get { return (float)Engine.time; } }
-        public static float unscaledTime { get { return (float)Engine.time; } }
-        public static int frameCount { get { return Engine.frame; } }
     }
 
     /// <summary>Logs go to standard error (standard output is the player's screen).</summary>
     public static class Debug
     {
         public static void Log(object message) { Console.Error.WriteLine(message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Log("Warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Log("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception)
         {
             StandInHost.loggedExceptions.Add(exception);
@@ -67,7 +55,6 @@ namespace UnityEngine
     {
         class Store
         {
-            public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
             public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
@@ -86,15 +73,11 @@ namespace UnityEngine
         static T Get<T>(Dictionary<string, T> d, string key, T defaultValue) { T v; return d.TryGetValue(key, out v) ? v : defaultValue; }
         static void Set<T>(Dictionary<string, T> d, string key, T value) { DeleteKey(key); d[key] = value; Save(); }
 
-        public static int GetInt(string key, int defaultValue = 0) { return Get(s.ints, key, defaultValue); }
         public static float GetFloat(string key, float defaultValue = 0) { return Get(s.floats, key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(s.strings, key, defaultValue); }
-        public static void SetInt(string key, int value) { Set(s.ints, key, value); }
         public static void SetFloat(string key, float value) { Set(s.floats, key, value); }
         public static void SetString(string key, string value) { Set(s.strings, key, value); }
-        public static bool HasKey(string key) { return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key); }
-        public static void DeleteKey(string key) { s.ints.Remove(key); s.floats.Remove(key); s.strings.Remove(key); }
-        public static void DeleteAll() { store = new Store(); Save(); }
+        public static void DeleteKey(string key) { s.floats.Remove(key); s.strings.Remove(key); }
         public static void Save() { if (store != null) File.WriteAllText(file, JsonSerializer.Serialize(store)); }
     }
 
@@ -103,8 +86,6 @@ namespace UnityEngine
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
         public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
-        public static object FromJson(string json, Type type) { return JsonSerializer.Deserialize(json, type, options); }
-        public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), options); }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -114,23 +95,17 @@ namespace UnityEngine
     public sealed class HideInInspector : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class MultilineAttribute : Attribute
-    {
-        public MultilineAttribute() { }
-        public MultilineAttribute(int lines) { }
-    }
+    public sealed class MultilineAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
     }
 }
 
 namespace UnityEngine
 {
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Spanish = 34, Unknown = 42 }
+    public enum SystemLanguage { English = 10, French = 14 }
 }

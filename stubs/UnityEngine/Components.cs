@@ -9,12 +9,10 @@ namespace UnityEngine
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] Material m_Material;
-        [SerializeField] int m_SortingOrder;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Color color { get { return m_Color; } set { m_Color = value; } }
         public Material material { get { return m_Material; } set { m_Material = value; } }
-        public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
     }
 
     /// <summary>Records the triggers set (no state machine runs).</summary>
@@ -22,7 +20,6 @@ namespace UnityEngine
     {
         public readonly List<int> triggers = new List<int>();
         public void SetTrigger(int id) { triggers.Add(id); }
-        public void SetTrigger(string name) { triggers.Add(StringToHash(name)); }
         public static int StringToHash(string name)
         {
             unchecked
@@ -36,7 +33,6 @@ namespace UnityEngine
 
     public sealed class Camera : Behaviour
     {
-        public float orthographicSize = 5;
         /// <summary>The enabled camera on the first active object tagged MainCamera.</summary>
         public static Camera main
         {
@@ -59,9 +55,7 @@ namespace UnityEngine
 
     public sealed class CanvasGroup : Behaviour
     {
-        [SerializeField] float m_Alpha = 1;
         [SerializeField] bool m_Interactable = true, m_BlocksRaycasts = true;
-        public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
     }

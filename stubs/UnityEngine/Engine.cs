@@ -24,19 +24,6 @@ namespace UnityEngine
         static readonly Queue<KeyValuePair<string, AsyncOperation>> pendingLoads = new Queue<KeyValuePair<string, AsyncOperation>>();
         static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
 
-        internal static Scene SceneOf(int handle)
-        {
-            if (handle == DontDestroyScene) return new Scene(handle, "DontDestroyOnLoad");
-            return handle == activeScene.handle ? activeScene : new Scene(handle, "");
-        }
-
-        internal static List<Transform> Roots(int sceneHandle)
-        {
-            var list = new List<Transform>();
-            foreach (GameObject go in all) if (go.transform.parent == null && go.sceneHandle == sceneHandle) list.Add(go.transform);
-            return list;
-        }
-
         // The most derived declaration of a message wins (a 'new' method hides the base one), private ones too.
         static MethodInfo Message(Type type, string name, int args)
         {

@@ -11,9 +11,7 @@ namespace UnityEngine
         internal bool isAsset;
         internal int sceneHandle;
         public string tag { get; set; } = "Untagged";
-        public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             m_Name = name;
@@ -24,14 +22,11 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)comps[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_Active; } }
         public bool activeInHierarchy
         {
             get { return !isAsset && !destroyed && m_Active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
-        public SceneManagement.Scene scene { get { return Engine.SceneOf(sceneHandle); } }
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public void SetActive(bool value)
         {
@@ -59,8 +54,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             if (type == typeof(Transform)) return transform;
             Component c = Attach((Component)Activator.CreateInstance(type, true));
             if (activeInHierarchy && c is MonoBehaviour) Engine.Activate((MonoBehaviour)c);
@@ -74,18 +68,7 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (Component c in comps) if (c is T) list.Add((T)(object)c);
-            return list.ToArray();
-        }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
-        }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
@@ -106,20 +89,10 @@ namespace UnityEngine
             return default(T);
         }
 
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.all) if (go.activeInHierarchy && go.m_Name == name) return go;
-            return null;
-        }
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject go in Engine.all) if (go.activeInHierarchy && go.tag == tag) return go;
             return null;
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.all.FindAll(go => go.activeInHierarchy && go.tag == tag).ToArray();
         }
     }
 
@@ -128,15 +101,10 @@ namespace UnityEngine
         internal GameObject go;
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go == null ? null : go.transform; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
         internal override string getName() { return go == null ? m_Name : go.m_Name; }
         internal override void setName(string value) { if (go == null) m_Name = value; else go.m_Name = value; }
-        public bool CompareTag(string tag) { return go.tag == tag; }
         public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
     }
 

@@ -4,11 +4,10 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { Escape = 27 }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -21,7 +20,7 @@ namespace UnityEngine
 
         internal static void SetTouch(TouchPhase phase, Vector2 position)
         {
-            touch = new Touch { fingerId = 0, phase = phase, position = position };
+            touch = new Touch { phase = phase, position = position };
             lastMouse = position;
         }
         internal static void ClearTouches() { touch = null; lastMouse = Vector3.zero; }
@@ -35,7 +34,6 @@ namespace UnityEngine
             if (index != 0 || !touch.HasValue) throw new System.ArgumentException("Index out of bounds.");
             return touch.Value;
         }
-        public static Touch[] touches { get { return touch.HasValue ? new[] { touch.Value } : new Touch[0]; } }
 
         public static Vector3 mousePosition { get { return lastMouse; } }
         public static bool GetMouseButton(int button)

@@ -17,7 +17,6 @@ namespace UnityEngine
         public string name { get { return getName(); } set { setName(value); } }
         internal virtual string getName() { return m_Name; }
         internal virtual void setName(string value) { m_Name = value; }
-        public int GetInstanceID() { return id; }
 
         static bool dead(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
         public static bool operator ==(Object a, Object b)
@@ -42,12 +41,6 @@ namespace UnityEngine
             go.SetScene(Engine.DontDestroyScene);
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] found = FindObjectsOfType<T>();
-            return found.Length > 0 ? found[0] : null;
-        }
-
         /// <summary>Every live object of type T on active GameObjects (assets excluded).</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
@@ -61,19 +54,13 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, true, Vector3.zero, Quaternion.identity); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, false, Vector3.zero, Quaternion.identity); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays, false, Vector3.zero, Quaternion.identity); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, false, false, position, rotation, true); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, false, false, position, rotation, true); }
-        public static Object Instantiate(Object original) { return Clone(original, null, false, true, Vector3.zero, Quaternion.identity); }
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, false, Vector3.zero, Quaternion.identity); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, false, false, position, rotation, true); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, true, Vector3.zero, Quaternion.identity); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, false, position, rotation, true); }
+        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, Vector3.zero, Quaternion.identity); }
 
         // Clones a GameObject hierarchy (or the one of a component), remapping references inside it to the copies;
         // messages run only once the whole clone exists. Other objects (materials, sprites...) are shallow copies.
-        static Object Clone(Object original, Transform parent, bool worldStays, bool keepWorld, Vector3 pos, Quaternion rot, bool posGiven = false)
+        static Object Clone(Object original, Transform parent, bool keepWorld, Vector3 pos, Quaternion rot, bool posGiven = false)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
@@ -88,9 +75,9 @@ namespace UnityEngine
             root.m_Name = srcGo.m_Name + "(Clone)";
             Transform t = root.transform, st = srcGo.transform;
             if (posGiven) { t.localPosition = pos; t.localRotation = rot; }
-            else if (keepWorld || worldStays) { t.localPosition = st.position; t.localRotation = st.rotation; t.localScale = st.lossyScale; }
+            else if (keepWorld) { t.localPosition = st.position; t.localRotation = st.rotation; t.localScale = st.lossyScale; }
             foreach (var pair in map) if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
-            if (parent != null) t.SetParent(parent, worldStays || posGiven, false);
+            if (parent != null) t.SetParent(parent, posGiven, false);
             Engine.Complete(root);
             return (Object)map[original];
         }
@@ -98,7 +85,7 @@ namespace UnityEngine
         static GameObject CopyTree(GameObject src, Dictionary<object, object> map)
         {
             var go = new GameObject(src.m_Name);
-            go.tag = src.tag; go.layer = src.layer; go.m_Active = src.m_Active;
+            go.tag = src.tag; go.m_Active = src.m_Active;
             Transform s = src.transform, t = go.transform;
             t.m_LocalPosition = s.m_LocalPosition; t.m_LocalRotation = s.m_LocalRotation; t.m_LocalScale = s.m_LocalScale;
             map[src] = go; map[s] = t;

@@ -3,7 +3,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
@@ -12,7 +12,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle, string name) { m_Handle = handle; m_Name = name; }
         public string name { get { return m_Name; } }
         public int handle { get { return m_Handle; } }
-        public bool IsValid() { return m_Handle != 0; }
         public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
         public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
         public override bool Equals(object o) { return o is Scene && (Scene)o == this; }
@@ -30,9 +29,7 @@ namespace UnityEngine.SceneManagement
         /// sceneUnloaded, builds the registered scene, then isDone. Only Single loads are stood in for.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
-            if (mode != LoadSceneMode.Single) Debug.LogWarning("Additive scene loads are not stood in for; loading as Single.");
             return Engine.LoadScene(sceneName);
         }
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { LoadSceneAsync(sceneName, mode); }
     }
 }

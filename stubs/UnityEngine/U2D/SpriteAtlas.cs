@@ -20,8 +20,6 @@ namespace UnityEngine.U2D
             return atlas;
         }
 
-        public int spriteCount { get { return names.Count; } }
-
         /// <summary>A new blank sprite named name for a listed name, null otherwise.</summary>
         public Sprite GetSprite(string name) { return names.Contains(name) ? new Sprite { name = name } : null; }
     }

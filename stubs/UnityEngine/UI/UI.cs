@@ -45,17 +45,14 @@ namespace UnityEngine.UI
     {
         public class SliderEvent : UnityEvent<float> { }
         [SerializeField] float m_MinValue, m_MaxValue = 1, m_Value;
-        [SerializeField] bool m_WholeNumbers;
         readonly SliderEvent m_OnValueChanged = new SliderEvent();
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } }
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
         public virtual float value { get { return m_Value; } set { Set(value); } }
         void Set(float v)
         {
             v = Mathf.Clamp(v, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers) v = Mathf.Round(v);
             if (v == m_Value) return;
             m_Value = v;
             m_OnValueChanged.Invoke(v);
@@ -88,7 +85,6 @@ namespace UnityEngine.UI
         public DropdownEvent onValueChanged { get { return m_OnValueChanged; } }
         public List<OptionData> options { get { return m_Options; } }
         public void AddOptions(List<string> options) { foreach (string s in options) m_Options.Add(new OptionData(s)); }
-        public void ClearOptions() { m_Options.Clear(); m_Value = 0; }
         public int value
         {
             get { return m_Value; }
