@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SynoRel.datastructure;
 
 namespace SynoRel.concurrent
 {
@@ -8,41 +9,24 @@ namespace SynoRel.concurrent
 	/// keeps. A fire calls, in order, the registrations live when it began; unregister only flags
 	/// a registration, and flagged or collected ones are dropped once no fire is running.
 	/// </summary>
-	public abstract class SmartEventBase<R> where R : class
+	public class SmartEvent<A> : Event<A>
 	{
-		List<WeakReference<R>> regs = new List<WeakReference<R>> ();
+		List<WeakReference<RegistrationImpl<A>>> regs = new List<WeakReference<RegistrationImpl<A>>> ();
 		int firing;
 		int purgeAt = 16;
 
-		protected abstract bool isRemoved (R reg);
-
-		protected R add (R reg)
-		{
-			if (firing == 0 && regs.Count >= purgeAt) {
-				purge (regs);
-				purgeAt = Math.Max (16, regs.Count * 2);
-			}
-			regs.Add (new WeakReference<R> (reg));
-			return reg;
-		}
-
-		public void clear ()
-		{
-			regs = new List<WeakReference<R>> ();
-		}
-
-		protected void fireEach (Procedure<R> call)
+		public void fire (A a)
 		{
 			var list = regs;
 			int n = list.Count;
 			firing++;
 			try {
 				for (int i = 0; i < n; i++) {
-					R reg;
-					if (!list [i].TryGetTarget (out reg) || isRemoved (reg))
+					RegistrationImpl<A> reg;
+					if (!list [i].TryGetTarget (out reg) || reg.pendingRemove)
 						continue;
 					try {
-						call (reg);
+						reg.callback (a);
 					} catch (Exception e) {
 						LogUtil.logException (e);
 					}
@@ -53,51 +37,15 @@ namespace SynoRel.concurrent
 			}
 		}
 
-		void purge (List<WeakReference<R>> list)
-		{
-			list.RemoveAll (w => {
-				R reg;
-				return !w.TryGetTarget (out reg) || isRemoved (reg);
-			});
-		}
-	}
-
-	public class SmartEvent : SmartEventBase<RegistrationImpl>, Event
-	{
-		protected override bool isRemoved (RegistrationImpl reg) { return reg.pendingRemove; }
-
-		public void fire ()
-		{
-			fireEach (r => r.callback ());
-		}
-
-		public Registration register (Procedure callback)
-		{
-			return add (new RegistrationImpl (callback, this));
-		}
-
-		public Registration registerOnce (Procedure callback)
-		{
-			RegistrationImpl reg = null;
-			return reg = (RegistrationImpl)register (() => {
-				reg.unregister ();
-				callback ();
-			});
-		}
-	}
-
-	public class SmartEvent<A> : SmartEventBase<RegistrationImpl<A>>, Event<A>
-	{
-		protected override bool isRemoved (RegistrationImpl<A> reg) { return reg.pendingRemove; }
-
-		public void fire (A a)
-		{
-			fireEach (r => r.callback (a));
-		}
-
 		public Registration register (Procedure<A> callback)
 		{
-			return add (new RegistrationImpl<A> (callback, this));
+			if (firing == 0 && regs.Count >= purgeAt) {
+				purge (regs);
+				purgeAt = Math.Max (16, regs.Count * 2);
+			}
+			var reg = new RegistrationImpl<A> (callback, this);
+			regs.Add (new WeakReference<RegistrationImpl<A>> (reg));
+			return reg;
 		}
 
 		public Registration registerOnce (Procedure<A> callback)
@@ -108,53 +56,60 @@ namespace SynoRel.concurrent
 				callback (a);
 			});
 		}
-	}
 
-	public class SmartEvent<A, B> : SmartEventBase<RegistrationImpl<A, B>>, Event<A, B>
-	{
-		protected override bool isRemoved (RegistrationImpl<A, B> reg) { return reg.pendingRemove; }
-
-		public void fire (A a, B b)
+		public void clear ()
 		{
-			fireEach (r => r.callback (a, b));
+			regs = new List<WeakReference<RegistrationImpl<A>>> ();
 		}
 
-		public Registration register (Procedure<A, B> callback)
+		static void purge (List<WeakReference<RegistrationImpl<A>>> list)
 		{
-			return add (new RegistrationImpl<A, B> (callback, this));
-		}
-
-		public Registration registerOnce (Procedure<A, B> callback)
-		{
-			RegistrationImpl<A, B> reg = null;
-			return reg = (RegistrationImpl<A, B>)register ((a, b) => {
-				reg.unregister ();
-				callback (a, b);
+			list.RemoveAll (w => {
+				RegistrationImpl<A> reg;
+				return !w.TryGetTarget (out reg) || reg.pendingRemove;
 			});
 		}
 	}
 
-	public class SmartEvent<A, B, C> : SmartEventBase<RegistrationImpl<A, B, C>>, Event<A, B, C>
+	/// <summary>
+	/// The other arities pass their arguments through a SmartEvent of one argument.
+	/// </summary>
+	public class SmartEvent : Event
 	{
-		protected override bool isRemoved (RegistrationImpl<A, B, C> reg) { return reg.pendingRemove; }
+		readonly SmartEvent<bool> inner = new SmartEvent<bool> ();
 
-		public void fire (A a, B b, C c)
-		{
-			fireEach (r => r.callback (a, b, c));
-		}
+		public void fire () { inner.fire (true); }
 
-		public Registration register (Procedure<A, B, C> callback)
-		{
-			return add (new RegistrationImpl<A, B, C> (callback, this));
-		}
+		public Registration register (Procedure callback) { return inner.register (x => callback ()); }
 
-		public Registration registerOnce (Procedure<A, B, C> callback)
-		{
-			RegistrationImpl<A, B, C> reg = null;
-			return reg = (RegistrationImpl<A, B, C>)register ((a, b, c) => {
-				reg.unregister ();
-				callback (a, b, c);
-			});
-		}
+		public Registration registerOnce (Procedure callback) { return inner.registerOnce (x => callback ()); }
+
+		public void clear () { inner.clear (); }
+	}
+
+	public class SmartEvent<A, B> : Event<A, B>
+	{
+		readonly SmartEvent<Pair<A, B>> inner = new SmartEvent<Pair<A, B>> ();
+
+		public void fire (A a, B b) { inner.fire (new Pair<A, B> (a, b)); }
+
+		public Registration register (Procedure<A, B> callback) { return inner.register (p => callback (p.a, p.b)); }
+
+		public Registration registerOnce (Procedure<A, B> callback) { return inner.registerOnce (p => callback (p.a, p.b)); }
+
+		public void clear () { inner.clear (); }
+	}
+
+	public class SmartEvent<A, B, C> : Event<A, B, C>
+	{
+		readonly SmartEvent<Pair<Pair<A, B>, C>> inner = new SmartEvent<Pair<Pair<A, B>, C>> ();
+
+		public void fire (A a, B b, C c) { inner.fire (new Pair<Pair<A, B>, C> (new Pair<A, B> (a, b), c)); }
+
+		public Registration register (Procedure<A, B, C> callback) { return inner.register (p => callback (p.a.a, p.a.b, p.b)); }
+
+		public Registration registerOnce (Procedure<A, B, C> callback) { return inner.registerOnce (p => callback (p.a.a, p.a.b, p.b)); }
+
+		public void clear () { inner.clear (); }
 	}
 }

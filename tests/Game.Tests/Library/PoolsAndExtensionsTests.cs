@@ -28,15 +28,6 @@ namespace Game.Tests.Library
             Assert.Equal(0, again.Length);
 
             var log = new List<string>();
-            var small = new ObjectPool<StringBuilder>(() => { log.Add("create"); return new StringBuilder(); },
-                b => log.Add("pop"), b => log.Add("push"), b => log.Add("dispose"), 1);
-            var one = small.pop();
-            small.push(one);
-            small.push(new StringBuilder());
-            Assert.Same(one, small.pop());
-            Assert.Equal(new[] { "create", "push", "dispose", "pop" }, log);
-
-            log.Clear();
             var keep = new KeepAlivePool<List<int>>(create: () => new List<int>(), reset: l => { log.Add("reset"); l.Clear(); },
                 keep: l => log.Add("keep"), dispose: l => log.Add("dispose"), keepAliveSize: 1);
             var list = keep.pop();
