@@ -231,8 +231,8 @@ public class GameManager : MonoBehaviour {
   }
 
   public void SaveGame () {
-    // A lost game is not saved, as its save was deleted on loss.
-    if (machine.state != GameState.LOST) {
+    // A lost game is not saved, as its save was deleted on loss, nor one with no piece yet.
+    if (machine.state != GameState.LOST && currentTet != null) {
       var save = new GameSave ();
       save.score = currentScore;
       save.currentTet = currentTet.tetType;

@@ -94,7 +94,12 @@ namespace Player {
       var callback = panel.getCallback (button + ".leftClickCallback");
       if (callback == null || Hidden (panel, button + ".enable") || Hidden (panel, button + ".interactable"))
         return false;
-      callback (panel);
+      // As the UI's event system does, an exception in the handler is logged and play goes on.
+      try {
+        callback (panel);
+      } catch (System.Exception e) {
+        Debug.LogException (e);
+      }
       StandInHost.Frame ();
       return true;
     }

@@ -189,8 +189,9 @@ namespace UnityEngine
                     var routine = Send(mb, "Start") as IEnumerator;
                     if (routine != null) mb.StartCoroutine(routine);
                 }
-            foreach (MonoBehaviour mb in behaviours.ToArray())
-                if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Send(mb, "Update");
+            // A behaviour enabled during the Update pass gets its first Update next frame.
+            foreach (MonoBehaviour mb in behaviours.FindAll(b => b.started && !b.destroyed && b.isActiveAndEnabled))
+                if (!mb.destroyed && mb.isActiveAndEnabled) Send(mb, "Update");
             for (bool progress = true; progress; )
             {
                 progress = false;

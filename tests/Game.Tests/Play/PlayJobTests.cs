@@ -14,14 +14,21 @@ namespace Game.Tests.Play
         [Fact]
         public void PieceSpawnsFromThePreviewAndFallsByGravity()
         {
-            StartGame(Save(T, I, O, L));
-            Assert.Equal(tAtSpawn, Cells(T));
-            Assert.Equal(new[] { I, O, L }, Display.Next().Take(3));
+            OpenGame();
+            var preview = Display.Next();
+            Assert.Equal(3, preview.Count);
+            Assert.Empty(Cells(preview[0]));
+            Click("InstructionPanel", "startButton");
+            AfterEntryDelay();
+            var spawned = Cells(preview[0]);
+            Assert.Equal(4, spawned.Count);
+            Assert.Equal(18, spawned.Min(c => c.y));
+            Assert.Equal(preview.Skip(1), Display.Next().Take(2));
             Assert.Equal(3, Display.Next().Count);
             StandInHost.RunSeconds(0.7f);
-            Assert.Equal(tAtSpawn, Cells(T));
+            Assert.Equal(spawned, Cells(preview[0]));
             StandInHost.RunSeconds(0.2f);
-            Assert.Equal(Moved(tAtSpawn, 0, -1), Cells(T));
+            Assert.Equal(Moved(spawned, 0, -1), Cells(preview[0]));
         }
 
         [Fact]
@@ -214,6 +221,19 @@ namespace Game.Tests.Play
             Assert.Equal(new[] { "HomeScreen" }, Display.Panels().Keys);
             Assert.Null(GameObject.FindGameObjectWithTag("PreviewBox"));
             Assert.True(StateSaver.SaveExists());
+        }
+
+        [Fact]
+        public void StopBeforeTheFirstPieceGoesHome()
+        {
+            OpenGame();
+            Click("GameScreen", "optionButton");
+            Click("GameOptionScreen", "stopButton");
+            Click("StopPopup", "yesButton");
+            StandInHost.RunSeconds(0.5f);
+            Assert.True(Shown("HomeScreen"));
+            Assert.False(Shown("GameScreen"));
+            Assert.False(StateSaver.SaveExists());
         }
 
         [Fact]

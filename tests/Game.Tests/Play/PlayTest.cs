@@ -88,13 +88,19 @@ namespace Game.Tests.Play
         /// </summary>
         protected static void StartGame(GameSave stored = null)
         {
+            OpenGame(stored);
+            Click("InstructionPanel", "startButton");
+            AfterEntryDelay();
+        }
+
+        /// <summary>As far as the instructions, before the first piece.</summary>
+        protected static void OpenGame(GameSave stored = null)
+        {
             if (stored != null) StateSaver.SaveState(stored);
             SceneManager.LoadSceneAsync("Intermission", LoadSceneMode.Single);
             StandInHost.RunSeconds(0.5f);
             Click("HomeScreen", "playButton");
             StandInHost.RunSeconds(0.5f);
-            Click("InstructionPanel", "startButton");
-            AfterEntryDelay();
         }
 
         protected static void AfterEntryDelay()
