@@ -29,6 +29,15 @@ public class Timer : MonoBehaviour {
 		time += Time.deltaTime;
 	}
 
+	// Kept when the application goes to the background or quits, as the game is.
+	void OnApplicationPause (bool paused) {
+		if (paused) WriteTime();
+	}
+
+	void OnApplicationQuit () {
+		WriteTime();
+	}
+
 	public void WriteTime () {
 		if (initialized) {
 			PlayerPrefsManager.SetTime(time);

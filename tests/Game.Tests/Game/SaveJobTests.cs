@@ -75,7 +75,7 @@ namespace Game.Tests.Game
             Assert.True(Timer.IsInitialized());
             StandInHost.RunSeconds(2f);
             Assert.InRange(timer.GetTime(), 6.9f, 7.1f);
-            timer.WriteTime();
+            StandInHost.SendApplicationQuit();
 
             StandInHost.Reset(); // drops the PlayerPrefs cache: the value comes back from the file
             Timer again = new GameObject("Timer").AddComponent<Timer>();
