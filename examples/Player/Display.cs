@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using FennoBex;
+using SynoRel.observable;
 using UnityEngine;
 
 namespace Player {
@@ -94,10 +95,27 @@ namespace Player {
           texts.Add (key + "=" + value);
         else if (value is Sprite sprite && sprite != null)
           texts.Add (key + "=" + sprite.name);
+        else if (value is Seq<Map<string, object>> rows)
+          for (int i = 0; i < rows.count; i++) {
+            texts.Add (key + "." + i + "=" + string.Join (" ", rows[i].Where (c => !c.Key.Contains (".")
+              && (c.Value is string || c.Value is int || c.Value is float)).OrderBy (c => c.Key).Select (c => c.Value)));
+            if (rows[i].containsKey ("leftClickCallback"))
+              buttons.Add (key + "." + i);
+          }
       }
       if (buttons.Count > 0)
         texts.Add ("buttons: " + string.Join (" ", buttons));
       return "[" + panel.panelName + "] " + string.Join ("; ", texts);
+    }
+
+    /// <summary>The leftClickCallback of row index of the list under key ("key.index"), or null.</summary>
+    public static object Row (LandeRia panel, string button) {
+      int dot = button.LastIndexOf ('.'), index;
+      object callback = null;
+      if (dot > 0 && int.TryParse (button.Substring (dot + 1), out index)
+          && panel.getProperty (button.Substring (0, dot)) is Seq<Map<string, object>> rows && index < rows.count)
+        rows[index].tryGetValue ("leftClickCallback", out callback);
+      return callback;
     }
 
     /// <summary>The whole screen: next and held pieces, the board, sounds since the last call, panels.</summary>

@@ -84,14 +84,15 @@ namespace Player {
     }
 
     /// <summary>
-    /// What the button's binder does on a click: calls the scope's leftClickCallback of the button,
-    /// if the panel and the button are on screen and the button is interactable.
+    /// What the button's binder does on a click: calls the scope's leftClickCallback of the button
+    /// (or of a list's row, named "list.index"), if the panel and the button are on screen and the
+    /// button is interactable.
     /// </summary>
     public static bool Click (string panelName, string button) {
       LandeRia panel;
       if (!Display.Panels ().TryGetValue (panelName, out panel))
         return false;
-      var callback = panel.getCallback (button + ".leftClickCallback");
+      var callback = panel.getCallback (button + ".leftClickCallback") ?? Display.Row (panel, button) as OnElementCallback;
       if (callback == null || Hidden (panel, button + ".enable") || Hidden (panel, button + ".interactable"))
         return false;
       // As the UI's event system does, an exception in the handler is logged and play goes on.
