@@ -89,7 +89,7 @@ namespace Player {
           continue;
         if (leaf == "value" && panel.contains (part + ".max"))
           texts.Add (part + "=" + value + "/" + panel.getProperty (part + ".max"));
-        else if (leaf == "leftClickCallback")
+        else if (leaf == "leftClickCallback" && OnScreen (panel, part))
           buttons.Add (part);
         else if (value is string || value is int || value is float)
           texts.Add (key + "=" + value);
@@ -106,6 +106,31 @@ namespace Player {
       if (buttons.Count > 0)
         texts.Add ("buttons: " + string.Join (" ", buttons));
       return "[" + panel.panelName + "] " + string.Join ("; ", texts);
+    }
+
+    /// <summary>
+    /// False where the panel's view holds an object for the part (its scope's key, e.g.
+    /// "storeButtons.selectButton") and that object is not active, as a stateful binder leaves it.
+    /// </summary>
+    public static bool OnScreen (LandeRia panel, string part) {
+      var view = View (panel.transform, part);
+      return view == null || view.activeInHierarchy;
+    }
+
+    /// <summary>The object below parent whose scopes' names, joined by dots, make the key, or null.</summary>
+    static GameObject View (Transform parent, string key) {
+      foreach (Transform child in parent) {
+        GameObject found = null;
+        if (child.GetComponent<MonoScope> () == null)
+          found = View (child, key);
+        else if (key == child.name)
+          return child.gameObject;
+        else if (key.StartsWith (child.name + "."))
+          found = View (child, key.Substring (child.name.Length + 1));
+        if (found != null)
+          return found;
+      }
+      return null;
     }
 
     /// <summary>The leftClickCallback of row index of the list under key ("key.index"), or null.</summary>

@@ -28,16 +28,17 @@ namespace Player {
     }
 
     /// <summary>
-    /// Sideways drags, a step of 17% of the screen width per frame (one move each); the finger
-    /// lifts and starts again before it would leave the screen.
+    /// Sideways drags, a step of 10% of the screen width per frame: one move each at the default
+    /// sensitivity, fewer at a lower one. The finger lifts and starts again before it would leave
+    /// the screen.
     /// </summary>
     public static void Move (int steps) {
       int dir = steps < 0 ? -1 : 1;
-      for (int left = System.Math.Abs (steps); left > 0; left -= 4) {
+      for (int left = System.Math.Abs (steps); left > 0; left -= 8) {
         float x = dir < 0 ? 0.9f : 0.1f;
         Touch (TouchPhase.Began, At (x, 0.5f));
-        for (int i = 0; i < System.Math.Min (4, left); i++) {
-          x += dir * 0.17f;
+        for (int i = 0; i < System.Math.Min (8, left); i++) {
+          x += dir * 0.1f;
           Touch (TouchPhase.Moved, At (x, 0.5f));
         }
         Lift (At (x, 0.5f));
@@ -85,24 +86,47 @@ namespace Player {
 
     /// <summary>
     /// What the button's binder does on a click: calls the scope's leftClickCallback of the button
-    /// (or of a list's row, named "list.index"), if the panel and the button are on screen and the
-    /// button is interactable.
+    /// (or of a list's row, named "list.index"), if the panel and the button are on screen (its
+    /// view's object, if any, active) and the button is interactable.
     /// </summary>
     public static bool Click (string panelName, string button) {
       LandeRia panel;
       if (!Display.Panels ().TryGetValue (panelName, out panel))
         return false;
       var callback = panel.getCallback (button + ".leftClickCallback") ?? Display.Row (panel, button) as OnElementCallback;
-      if (callback == null || Hidden (panel, button + ".enable") || Hidden (panel, button + ".interactable"))
+      if (callback == null || Hidden (panel, button + ".enable") || Hidden (panel, button + ".interactable")
+          || !Display.OnScreen (panel, button))
         return false;
+      Handle (callback, panel);
+      return true;
+    }
+
+    /// <summary>
+    /// What the slider's binder does when the finger moves it: calls the scope's sliderCallback of
+    /// the slider with the value kept within its min and max, if the panel and the slider are on
+    /// screen. The slider shows where the finger left it.
+    /// </summary>
+    public static bool Slide (string panelName, string slider, float value) {
+      LandeRia panel;
+      if (!Display.Panels ().TryGetValue (panelName, out panel))
+        return false;
+      var callback = panel.getCallback (slider + ".sliderCallback");
+      if (callback == null || Hidden (panel, slider + ".enable") || !Display.OnScreen (panel, slider))
+        return false;
+      value = Mathf.Clamp (value, (float) panel.getProperty (slider + ".min"), (float) panel.getProperty (slider + ".max"));
+      panel.setProperty (slider + ".value", value);
+      Handle (callback, panel, value);
+      return true;
+    }
+
+    static void Handle (OnElementCallback callback, object sender, params object[] args) {
       // As the UI's event system does, an exception in the handler is logged and play goes on.
       try {
-        callback (panel);
+        callback (sender, args);
       } catch (System.Exception e) {
         Debug.LogException (e);
       }
       StandInHost.Frame ();
-      return true;
     }
 
     static bool Hidden (IScope scope, string key) {

@@ -67,13 +67,21 @@ namespace Player {
           else if (!Finger.Click (words[1], words[2]))
             Console.WriteLine ("no button " + words[2] + " to click on a shown " + words[1]);
           break;
+        case "slide":
+          float value;
+          if (words.Length < 4 || !float.TryParse (words[3], System.Globalization.NumberStyles.Float,
+              System.Globalization.CultureInfo.InvariantCulture, out value))
+            Console.WriteLine ("usage: slide <Panel> <slider> <value>");
+          else if (!Finger.Slide (words[1], words[2], value))
+            Console.WriteLine ("no slider " + words[2] + " to slide on a shown " + words[1]);
+          break;
         case "back": StandInHost.PressKey (KeyCode.Escape); StandInHost.Frame (); break;
         case "pause": StandInHost.SendApplicationPause (true); break;
         case "resume": StandInHost.SendApplicationPause (false); break;
         case "quit": StandInHost.SendApplicationQuit (); return true;
         default:
           Console.WriteLine ("commands: tap, left [n], right [n], down [rows], drop, hold, wait <seconds>, " +
-            "click <Panel> <button>, back, pause, resume, quit");
+            "click <Panel> <button>, slide <Panel> <slider> <value>, back, pause, resume, quit");
           break;
       }
       return false;

@@ -8,6 +8,8 @@ using SynoRel.concurrent;
 using SynoRel.observable;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using Player;
 using Xunit;
 
 /// <summary>
@@ -19,16 +21,12 @@ public class PanelTests : IDisposable
 
     public PanelTests()
     {
-        StandInHost.Reset();
+        // Panel models are static singletons: every test starts with new ones.
+        Game.Tests.Play.PlayTest.NewProcess();
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         Environment.SetEnvironmentVariable("GAME_SERVER_DATA", Path.Combine(TestsDir(), "Game", "server.json"));
         GameServerStandIn.grantPurchases = false;
         StoreStandIn.grantPurchases = false;
-        // Panel models are static singletons: start every test with none of them shown.
-        foreach (UIPanelElement panel in new UIPanelElement[] { HomeScreen.instance, HighscoreScreen.instance,
-            StoreScreen.instance, SkinPreviewPopup.instance, ConfirmPurchasePopup.instance, GenericPopup.instance,
-            GenericConfirmPopup.instance, InProgressPopup.instance })
-            if (Shown(panel)) panel.hidePanel();
         // The catalogue, as the start loads it.
         NetClient.instance.LoadSkins();
         Frames();
@@ -191,22 +189,30 @@ public class PanelTests : IDisposable
     [Fact]
     public void GrantedPurchasesAddTheSkin()
     {
+        // Through the Player's screen: the preview shows the select button only once the skin is owned.
+        SceneManager.LoadSceneAsync("Intermission", LoadSceneMode.Single);
+        StandInHost.RunSeconds(0.5f);
+        Assert.True(Finger.Click("HomeScreen", "storeButton"));
+        Assert.True(Finger.Click("StoreScreen", "previewPanel.skinList.list.0"));
+        Assert.Equal("Buy", SkinPreviewPopup.instance["storeButtons.state"]);
+        Assert.False(Finger.Click("SkinPreviewPopup", "storeButtons.selectButton"));
+        Assert.Equal("", PlayerPrefsManager.GetCurrentSkin());
         GameServerStandIn.grantPurchases = true;
+        Assert.True(Finger.Click("SkinPreviewPopup", "storeButtons.tokenBuyButton"));
+        Assert.True(Finger.Click("ConfirmPurchasePopup", "yesButton"));
+        Frames();
+        Assert.True(Owned("neon"));
+        Assert.False(Finger.Click("SkinPreviewPopup", "storeButtons.tokenBuyButton"));
+        Assert.True(Finger.Click("SkinPreviewPopup", "storeButtons.selectButton"));
+        Assert.Equal("neon", PlayerPrefsManager.GetCurrentSkin());
+
+        StoreStandIn.grantPurchases = true;
         Preview("Featured", "Solid Gold");
-        Press(SkinPreviewPopup.instance, "storeButtons.tokenBuyButton");
+        Press(SkinPreviewPopup.instance, "storeButtons.cashBuyButton");
+        Assert.Equal(2.99f.ToString(), ConfirmPurchasePopup.instance["priceText"]);
         Press(ConfirmPurchasePopup.instance, "yesButton");
         Frames();
         Assert.True(Owned("gold"));
-        Assert.Equal("Select", SkinPreviewPopup.instance["storeButtons.state"]);
-        Press(SkinPreviewPopup.instance, "backButton");
-
-        StoreStandIn.grantPurchases = true;
-        Preview("New", "Neon Night");
-        Press(SkinPreviewPopup.instance, "storeButtons.cashBuyButton");
-        Assert.Equal(0.99f.ToString(), ConfirmPurchasePopup.instance["priceText"]);
-        Press(ConfirmPurchasePopup.instance, "yesButton");
-        Frames();
-        Assert.True(Owned("neon"));
         Assert.False(Shown(GenericPopup.instance));
     }
 

@@ -183,34 +183,18 @@ namespace Game.Tests.Play
             Assert.Equal(Moved(tAtSpawn, 0, -1), Cells(T));
         }
 
-        /// <summary>A drag of a tenth of the screen's width a frame, over that many frames.</summary>
-        static void Drag(int frames, int dir)
-        {
-            float x = dir > 0 ? 0.1f : 0.9f;
-            StandInHost.SetTouch(TouchPhase.Began, new Vector2(x * UnityEngine.Screen.width, UnityEngine.Screen.height / 2));
-            StandInHost.Frame();
-            for (int i = 0; i < frames; i++)
-            {
-                x += dir * 0.1f;
-                StandInHost.SetTouch(TouchPhase.Moved, new Vector2(x * UnityEngine.Screen.width, UnityEngine.Screen.height / 2));
-                StandInHost.Frame();
-            }
-            StandInHost.SetTouch(TouchPhase.Ended, new Vector2(x * UnityEngine.Screen.width, UnityEngine.Screen.height / 2));
-            StandInHost.Frame();
-            StandInHost.ClearTouches();
-        }
-
         [Fact]
         public void SensitivityFromTheOptionsSetsTheDragStep()
         {
             StartGame(Save(T, I, O, L));
-            Drag(4, 1); // at the stored 1 a step is 0.08 of the width: one a frame
-            Assert.Equal(7, Cells(T).Min(c => c.x));
+            Finger.Move(3); // at the stored 1, each step of the finger moves a column
+            Assert.Equal(6, Cells(T).Min(c => c.x));
             Click("GameScreen", "optionButton");
-            ((OnElementCallback)GameOptionScreen.instance["sensitivitySlider.sliderCallback"])(null, 0.5f);
+            Assert.True(Finger.Slide("GameOptionScreen", "sensitivitySlider", 0.2f));
             Click("GameOptionScreen", "resumeButton");
-            Drag(4, -1); // at 0.5 a step is 0.12: one every other frame
+            Finger.Move(-3); // at 0.2 it takes two steps
             Assert.Equal(5, Cells(T).Min(c => c.x));
+            Assert.Equal(0.2f, PlayerPrefsManager.GetSensitivity());
         }
 
         [Fact]

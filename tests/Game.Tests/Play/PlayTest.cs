@@ -38,7 +38,7 @@ namespace Game.Tests.Play
         /// The application starts anew: no objects, and the game's statics as a new process has
         /// them (the data folder stays).
         /// </summary>
-        protected static void NewProcess()
+        internal static void NewProcess()
         {
             StandInHost.Reset();
             foreach (Type type in typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
