@@ -44,6 +44,13 @@ namespace Player {
       return words.Length > 1 && int.TryParse (words[1], out n) ? n : otherwise;
     }
 
+    /// <summary>The number at words[index], written with a dot whatever the culture.</summary>
+    static bool Number (string[] words, int index, out float value) {
+      value = 0;
+      return words.Length > index && float.TryParse (words[index], System.Globalization.NumberStyles.Float,
+        System.Globalization.CultureInfo.InvariantCulture, out value);
+    }
+
     /// <summary>Runs one command; true when the application quits.</summary>
     static bool Run (string[] words) {
       switch (words[0]) {
@@ -55,8 +62,7 @@ namespace Player {
         case "hold": Finger.Hold (); break;
         case "wait":
           float seconds;
-          if (words.Length > 1 && float.TryParse (words[1], System.Globalization.NumberStyles.Float,
-              System.Globalization.CultureInfo.InvariantCulture, out seconds))
+          if (Number (words, 1, out seconds))
             StandInHost.RunSeconds (seconds);
           else
             Console.WriteLine ("usage: wait <seconds>");
@@ -69,8 +75,7 @@ namespace Player {
           break;
         case "slide":
           float value;
-          if (words.Length < 4 || !float.TryParse (words[3], System.Globalization.NumberStyles.Float,
-              System.Globalization.CultureInfo.InvariantCulture, out value))
+          if (!Number (words, 3, out value))
             Console.WriteLine ("usage: slide <Panel> <slider> <value>");
           else if (!Finger.Slide (words[1], words[2], value))
             Console.WriteLine ("no slider " + words[2] + " to slide on a shown " + words[1]);
