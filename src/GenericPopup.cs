@@ -24,10 +24,10 @@ public class GenericPopup : UIPanelElement {
 			hidePanel();
 			
 			if(oneTimeCb != null) {
-				oneTimeCb();
-				// Cleared after running so it fires only once; if the callback sets a new one,
-				// this line clears it.
+				// Cleared before running so it fires only once; a new one the callback sets stays.
+				Procedure cb = oneTimeCb;
 				oneTimeCb = null;
+				cb();
 			}
 		}));
 	}

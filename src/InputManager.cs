@@ -78,10 +78,10 @@ public class InputManager : MonoBehaviour {
         if (!((Vector3.Dot (drag, sw) > 0) && (Vector3.Dot (drag, se) > 0))) {
           if (drag.x > stepThresholdInViewport) {
             // move right
-            MoveAndResetPosX (Tetromino.Direction.RIGHT);
+            MoveAndResetPosX (Tetromino.Direction.RIGHT, Input.mousePosition.x);
           } else if (drag.x < -stepThresholdInViewport) {
             // move left
-            MoveAndResetPosX (Tetromino.Direction.LEFT);
+            MoveAndResetPosX (Tetromino.Direction.LEFT, Input.mousePosition.x);
           }
         }
 
@@ -146,10 +146,10 @@ public class InputManager : MonoBehaviour {
             if (!((Vector3.Dot (drag, sw) > 0) && (Vector3.Dot (drag, se) > 0))) {
               if (drag.x > stepThresholdInViewport) {
                 // move right
-                MoveAndResetPosX (Tetromino.Direction.RIGHT);
+                MoveAndResetPosX (Tetromino.Direction.RIGHT, touch.position.x);
               } else if (drag.x < -stepThresholdInViewport) {
                 // move left
-                MoveAndResetPosX (Tetromino.Direction.LEFT);
+                MoveAndResetPosX (Tetromino.Direction.LEFT, touch.position.x);
               }
             }
 
@@ -192,10 +192,9 @@ public class InputManager : MonoBehaviour {
   /// <summary>
   /// Resets the horizontal origin so each further threshold of drag makes one more step.
   /// </summary>
-  void MoveAndResetPosX (Tetromino.Direction dir) {
+  void MoveAndResetPosX (Tetromino.Direction dir, float x) {
     switchBoard.Step (dir);
-    // Uses the mouse x position, not the touch position.
-    ptrStart = new Vector3 (Input.mousePosition.x, ptrStart.y, ptrStart.z);
+    ptrStart = new Vector3 (x, ptrStart.y, ptrStart.z);
     moved = true;
   }
 

@@ -101,7 +101,7 @@ public class StateSaver
 		string path = Application.persistentDataPath;
 		FileStream file = new FileStream (path + pendingGameFilename, FileMode.Open);
 
-		List<GameData> pendingData = null;
+		List<GameData> pendingData = new List<GameData> ();
 		BinaryFormatter formatter = new BinaryFormatter ();
 
 		try {

@@ -63,6 +63,10 @@ namespace Game.Tests.Game
             Assert.All(pending, Assert.NotNull);
             StateSaver.ClearPendingGames();
             Assert.False(StateSaver.HasPendingGame());
+
+            File.WriteAllText(Path.Combine(dataDir, "miscp.byte"), "not a list");   // unreadable: a new save starts afresh
+            StateSaver.SavePendingGameData(new GameData());
+            Assert.Single(StateSaver.LoadPendingGameData());
         }
 
         [Fact]
