@@ -31,12 +31,9 @@ namespace SynoRel.concurrent
 		{
 			var p = new Promise<T> (string.Empty);
 			// A failure is replaced by the future returned from fn; if that future also fails, the
-			// result never completes.
+			// result fails with its exception.
 			f.onFailure ((e) => {
-				fn (e).map (r => {
-					p.resolve (r);
-					return r;
-				});
+				p.completeWithFuture (fn (e));
 			});
 			f.onSuccess (r => {
 				p.resolve (r);
@@ -127,9 +124,11 @@ namespace SynoRel.concurrent
 		public static Future<E> reduce<D, E> (this List<Future<D>> futures,
 		                                      Function<IEnumerable<D>, E> combineFn)
 		{
+			// An empty list yields an immediate success with the combined empty result.
+			if (futures.Count == 0) return success (combineFn (new D[0]));
 			var p = new Promise<E> (string.Empty);
 			// Every completion re-checks all futures; the first failure rejects, and only the last
-			// success sees all succeeded and resolves. An empty list never completes.
+			// success sees all succeeded and resolves.
 			futures.ForEach (future => future.onComplete (v => {
 				if (v.hasException)
 					p.reject (v.exception);

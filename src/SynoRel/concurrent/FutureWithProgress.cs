@@ -46,6 +46,8 @@ namespace SynoRel.concurrent
 		                                                  Function<IEnumerable<D>, E> combineFn,
 		                                                  Function<IEnumerable<float>, float> combineProgressFn)
 		{
+			// An empty list yields an immediate success, so its progress reads 1.
+			if (futures.Count == 0) return success (combineFn (new D[0]));
 			var p = new PromiseWithProgress<E> (
 				() => combineProgressFn (futures.Select (f => f.progress)));
 			futures.ForEach (future => future.onComplete (v => {

@@ -39,11 +39,14 @@ namespace Game.Tests.Library
             Assert.True(mapped.isFailure);
             Assert.Equal("boom", mapped.exception.Message);
             Assert.Equal(-1, recovered.value);
+            Assert.True(bad.future.recoverWith(e => Future.failure<int>("again")).isFailure);
 
             Assert.Equal(new[] { 1, 2 }, new List<Future<int>> { Future.success(1), Future.success(2) }.sequence().value);
             Assert.True(new List<Future<int>> { Future.success(1), Future.failure<int>("no") }.sequence().isFailure);
             Assert.Empty(new List<Future<int>>().sequence().value);
             Assert.False(Future.allTrue(Future.success(true), Future.success(false)).value);
+            Assert.True(Future.allTrue().value);
+            Assert.True(new List<Future<bool>>().allTrue().value);
 
             var pa = new PromiseWithProgress<int>(() => 0.5f);
             var pb = new PromiseWithProgress<int>(() => 0.25f);
@@ -58,6 +61,9 @@ namespace Game.Tests.Library
             Assert.Equal(7, sum.value);
             Assert.Equal(1f, both.progress);
             Assert.Empty(FutureWithProgress.sequence<int>().value);
+            var none = new List<FutureWithProgress<int>>().reduce(v => v.Sum(), ps => ps.Sum() / ps.Count());
+            Assert.Equal(0, none.value);
+            Assert.Equal(1f, none.progress);
         }
 
         [Fact]
