@@ -17,15 +17,18 @@ namespace SynoRel.datastructure
         }
 
         /// <summary>
-        /// Reads without taking the write lock, so a concurrent write can race this lookup.
+        /// Reads under the write lock, so a concurrent write cannot race this lookup.
         /// </summary>
         public int getReferenceCount(Target target)
         {
-            if (record.ContainsKey(target))
+            lock (writeLock)
             {
-                return record[target].Count;
+                if (record.ContainsKey(target))
+                {
+                    return record[target].Count;
+                }
+                return 0;
             }
-            return 0;
         }
 
         public void makeReference(Client client, params Target[] targets)
