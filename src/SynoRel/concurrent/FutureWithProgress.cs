@@ -77,13 +77,16 @@ namespace SynoRel.concurrent
 		public static TaskCancelAction reportProgressPerFrame<A> (this FutureWithProgress<A> future,
 		                                                          Procedure<float> handler)
 		{
-			// Reports once per frame until the future completes; the returned action cancels the
-			// schedule.
+			// Reports once per frame until the future completes, then removes its schedule; the
+			// returned action cancels the schedule earlier.
+			TaskCancelAction cancel = null;
 			Procedure act = () => {
 				if (!future.isCompleted)
 					handler (future.progress);
+				else
+					cancel ();
 			};
-			return SchedulerFactory.getScheduler ().addRepeatedFrameNumberSchedule (0, 1, act);
+			return cancel = SchedulerFactory.getScheduler ().addRepeatedFrameNumberSchedule (0, 1, act);
 		}
 	}
 }
