@@ -46,6 +46,8 @@ namespace SynoRel.concurrent
 		                                                  Function<IEnumerable<D>, E> combineFn,
 		                                                  Function<IEnumerable<float>, float> combineProgressFn)
 		{
+			// An empty list yields an immediate success, so its progress reads 1.
+			if (futures.Count == 0) return success (combineFn (new D[0]));
 			var p = new PromiseWithProgress<E> (
 				() => combineProgressFn (futures.Select (f => f.progress)));
 			futures.ForEach (future => future.onComplete (v => {
@@ -75,13 +77,16 @@ namespace SynoRel.concurrent
 		public static TaskCancelAction reportProgressPerFrame<A> (this FutureWithProgress<A> future,
 		                                                          Procedure<float> handler)
 		{
-			// Reports once per frame until the future completes; the returned action cancels the
-			// schedule.
+			// Reports once per frame until the future completes, then removes its schedule; the
+			// returned action cancels the schedule earlier.
+			TaskCancelAction cancel = null;
 			Procedure act = () => {
 				if (!future.isCompleted)
 					handler (future.progress);
+				else
+					cancel ();
 			};
-			return SchedulerFactory.getScheduler ().addRepeatedFrameNumberSchedule (0, 1, act);
+			return cancel = SchedulerFactory.getScheduler ().addRepeatedFrameNumberSchedule (0, 1, act);
 		}
 	}
 }
