@@ -59,12 +59,9 @@ namespace SynoRel.observable
 
 		private void beginAggregate()
 		{
-			// The count is only raised when it is zero, so it stays at 1 or less and a nested
-			// aggregate commits when the inner call ends.
-			if (!aggregateMode)
-			{
-				aggregateCount++;
-			}
+			// Each call raises the count, so a nested aggregate commits only when the outermost
+			// call ends.
+			aggregateCount++;
 		}
 
 		private void finishAggregate()

@@ -70,12 +70,18 @@ namespace SynoRel.observable {
     }
 
     public int indexOf(V value) {
-      int idx = 0;
+      int idx = 0, origIdx = 0;
       var node = nodes.firstWhere(c => {
-        // Compares against the node's value, which for original runs is the default, so only added
-        // or updated values are found and idx counts nodes, not list positions.
-        var match = c.value.Equals(value);
-        if(!match) idx++;        
+        // An original run is searched in the original list from origIdx, where the run starts;
+        // added and updated values are compared directly, and idx counts list positions.
+        var at = c.type == ChangeType.original ? origList.IndexOf(value, origIdx, c.length) : -1;
+        var match = at >= 0 || (c.length == 1 && EqualityComparer<V>.Default.Equals(c.value, value));
+        if(match) {
+          idx += Math.Max(at - origIdx, 0);
+        } else {
+          idx += c.length;
+          origIdx += c.type == ChangeType.original ? c.length : c.type == ChangeType.add ? 0 : 1;
+        }
         return match;
       });
       if(node == null) return -1;
@@ -163,15 +169,18 @@ namespace SynoRel.observable {
         var node = n;
         n = n.Next;
         var info = node.Value;
-        // Each element of an original, add or update node is replaced by a zero-length remove
-        // node; existing remove nodes stay.
-        if(info.length > 0) {
+        // Each element of an original or update node is replaced by a zero-length remove node;
+        // an add node was never applied, so it becomes an empty original run; remove nodes stay.
+        if(info.type == ChangeType.add) {
+          node.Value = new ChangeInfo(0, ChangeType.original);
+        } else if(info.length > 0) {
           for(int i = 0; i < info.length; i++) {
             nodes.AddAfter(node, new ChangeInfo(0, ChangeType.remove));
           }
           nodes.Remove(node);
         }
       } while(n != null);
+      count = 0;
     }
 
     public void update(int idx, V newValue) {
@@ -197,9 +206,10 @@ namespace SynoRel.observable {
     private void splice(LinkedListNode<ChangeInfo> n, int idx, ChangeInfo change) {
       var node = n.Value;
       var rest = node.length - idx;
-      // Removing an element that was itself added cancels both, leaving nothing to apply.
+      // Removing an element that was itself added cancels both, leaving an empty original run
+      // with nothing to apply, so the node list never becomes empty.
       if(change.type == ChangeType.remove && node.type == ChangeType.add) {
-        nodes.Remove(n);
+        n.Value = new ChangeInfo(0, ChangeType.original);
         return;
       }
       // move idx inside this node
@@ -220,7 +230,7 @@ namespace SynoRel.observable {
 
     private void removeOneFrom(LinkedListNode<ChangeInfo> n, bool fromLeft) {
       if(n.Value.type == ChangeType.add) {
-        nodes.Remove(n);
+        n.Value = new ChangeInfo(0, ChangeType.original);
       } else {
         var remove = new ChangeInfo(0, ChangeType.remove);
         if(fromLeft) {
