@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace SynoRel.observable
 {
@@ -148,9 +149,9 @@ namespace SynoRel.observable
 
                 if (oldPass)
                 {
-                    // The filtered position is found by value equality, so with duplicate passing
-                    // values the first equal entry is removed.
-                    realIdx = indexOf(oldValue);
+                    // The filtered position is the number of filled slots before idx, so with
+                    // duplicate passing values the entry at this source position is removed.
+                    realIdx = list.Take(idx).Count(c => c.hasValue);
                     realList.RemoveAt(realIdx);
                 }
 
@@ -173,7 +174,7 @@ namespace SynoRel.observable
 
                 if (oldPass && newPass)
                 {
-                    int realIdx = indexOf(oldValue);
+                    int realIdx = list.Take(idx).Count(c => c.hasValue);
 
                     list[idx] = new Container<V>(newValue);
 
@@ -196,7 +197,7 @@ namespace SynoRel.observable
                 else if (oldPass && !newPass)
                 {
                     // Passing to failing becomes a remove at the old filtered position.
-                    int realIdx = indexOf(oldValue);
+                    int realIdx = list.Take(idx).Count(c => c.hasValue);
                     list[idx] = Container<V>.NULL;
 
                     realList.RemoveAt(realIdx);
@@ -238,7 +239,7 @@ namespace SynoRel.observable
         }
 
         /// <summary>
-        /// Uses the default equality of V, which every handler above relies on to locate values.
+        /// Uses the default equality of V; the handlers above locate values by slot position.
         /// </summary>
         public int indexOf(V value) => this.realList.IndexOf(value);
         public V this[int idx] => realList[idx];
