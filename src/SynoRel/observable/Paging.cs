@@ -13,10 +13,10 @@ namespace SynoRel.observable {
             : base(origCol, new Pair<int, int>(0, pageSize), strictSizing) {
             this.pageSize = pageSize;
             // If items are removed until the current page no longer exists, the view steps back
-            // one page.
+            // to the last page.
             maxChangedReg = onMaxChanged.register(() => {
                 if (maxPage < currentPage) {
-                    prevPage();
+                    currentPage = maxPage;
                 }
             });
         }
