@@ -52,7 +52,7 @@ public class MutableSingleSeq<A>: SingleSeq<A> {
 				hasValue = true;
 				_added.fire(0, value);
 			}
-			else if (!value.Equals(_content)) {
+			else if (!Equals(value, _content)) {
 				var old = _content;
 				_content = value;
 				_updated.fire(0, value, old);
