@@ -75,7 +75,7 @@ namespace SynoRel.observable {
         // An original run is searched in the original list from origIdx, where the run starts;
         // added and updated values are compared directly, and idx counts list positions.
         var at = c.type == ChangeType.original ? origList.IndexOf(value, origIdx, c.length) : -1;
-        var match = at >= 0 || (c.length == 1 && EqualityComparer<V>.Default.Equals(c.value, value));
+        var match = c.type == ChangeType.original ? at >= 0 : c.length == 1 && EqualityComparer<V>.Default.Equals(c.value, value);
         if(match) {
           idx += Math.Max(at - origIdx, 0);
         } else {
