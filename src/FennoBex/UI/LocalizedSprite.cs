@@ -23,6 +23,11 @@ namespace FennoBex.UI
 			onLanguageChanged(LocalizationController.instance.currentLanguage);
 		}
 		
+		void OnDestroy()
+		{
+			reg.unregister();
+		}
+		
 		private void onLanguageChanged(SystemLanguage lang)
 		{
 			if (data != null)

@@ -21,6 +21,15 @@ namespace FennoBex.UI
 			onLanguageChanged(LocalizationController.instance.currentLanguage);
 		}
 		
+		/// <summary>
+		/// reg is still null if a subclass that registers in Start is destroyed before it starts.
+		/// </summary>
+		protected virtual void OnDestroy()
+		{
+			if (reg != null)
+				reg.unregister();
+		}
+		
 		protected virtual void onLanguageChanged(SystemLanguage lang)
 		{
 			if (data != null)

@@ -36,6 +36,12 @@ namespace FennoBex.UI
 			onLanguageChanged(LocalizationController.instance.currentLanguage);
 		}
 
+		protected override void OnDestroy()
+		{
+			reg.unregister();
+			base.OnDestroy();
+		}
+
 		/// <summary>
 		/// The incoming text is treated as a message key, not as display text.
 		/// </summary>
