@@ -33,15 +33,14 @@ namespace FennoBex.UI
 
             if (myDropdown.isNotNull())
             {
-                this.myDropdown.onValueChanged.AddListener(onValueChanged);
                 // Reports the starting index once, so the scope sees it without a user change.
                 onValueChanged(myDropdown.value);
             }
         }
 
         /// <summary>
-        /// Removing the listener here lets markRestart followed by restart re-add it in Start
-        /// without a duplicate.
+        /// Removing the listener here lets monitorProperties re-add it, after markRestart and
+        /// restart or in resetMonitorProperties, without a duplicate.
         /// </summary>
         protected override void unmonitorAllProperties()
         {
@@ -78,12 +77,18 @@ namespace FennoBex.UI
                 // InvalidCastException.
                 monitorProperty("popupListIndex", _changeSelected ?? (_changeSelected = (x) => { this.changeSelected((int) x); }));
             }
+
+            if (myDropdown.isNotNull())
+            {
+                this.myDropdown.onValueChanged.AddListener(onValueChanged);
+            }
         }
 
         private void changeOptions(List<string> options)
         {
             if (myDropdown.isNotNull())
             {
+                myDropdown.options.Clear();
                 myDropdown.AddOptions(options);
             }
             else

@@ -58,7 +58,8 @@ namespace FennoBex.UI
         }
 
         public void OnPointerUp(PointerEventData eventData){
-            if (mySelectable.isNotNull() && mySelectable.interactable)
+            // A held button is released even if it stopped being interactable meanwhile.
+            if (mySelectable.isNotNull() && (mySelectable.interactable || activePointer > 0))
             {
                 OnElementCallback cb = null;
 

@@ -53,7 +53,13 @@ namespace FennoBex.UI
                     pngFuture = LocalResourceLoader.instance.loadLocalPNG(textureName);
                 }
 
+                var future = pngFuture;
                 pngFuture.onComplete(val => {
+                    // A load that a later name has replaced is dropped, so it cannot show a stale
+                    // texture.
+                    if(future != pngFuture) {
+                        return;
+                    }
                     if(!val.hasException) {
                         changeTexture(val.value);
                         // The name is stored only after a successful load, so a name that failed
@@ -64,6 +70,10 @@ namespace FennoBex.UI
                         Debug.LogError("Cannot Load Texture: " + textureName);
                     }
                 });
+            }
+            else {
+                // The name shown already wins over a load still pending for another name.
+                pngFuture = null;
             }
         }
 

@@ -28,7 +28,6 @@ namespace FennoBex.UI
         protected override void Start() {
             base.Start();
             if(mySlider.isNotNull()) {
-                mySlider.onValueChanged.AddListener(onValueChanged);
                 // The starting value is sent once, so the scope learns it before the user moves
                 // the slider.
                 onValueChanged(mySlider.value);
@@ -63,6 +62,9 @@ namespace FennoBex.UI
             }
             if(canChangeCurrent) {
                 monitorProperty ("value", _changeCurrentValue ?? (_changeCurrentValue = x => changeCurrentValue ((float)x)));
+            }
+            if(mySlider.isNotNull()) {
+                mySlider.onValueChanged.AddListener(onValueChanged);
             }
         }
 

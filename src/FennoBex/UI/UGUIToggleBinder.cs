@@ -23,7 +23,6 @@ namespace FennoBex.UI
         protected override void Start() {
             base.Start();
             if(myToggle.isNotNull()) {
-                myToggle.onValueChanged.AddListener(onValueChanged);
                 // The starting state is sent once so the scope begins in step with the toggle.
                 onValueChanged(myToggle.isOn);
             }
@@ -48,6 +47,9 @@ namespace FennoBex.UI
             base.monitorProperties ();
             if(canChangeValue) {
                 monitorProperty ("value", _changeValue ?? (_changeValue = x => changeValue ((bool)x)));
+            }
+            if(myToggle.isNotNull()) {
+                myToggle.onValueChanged.AddListener(onValueChanged);
             }
         }
 
