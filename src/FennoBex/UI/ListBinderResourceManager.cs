@@ -15,6 +15,7 @@ namespace FennoBex.UI
         private GameObject listGOPool;
         private ReferenceCount<MonoBehaviour, Object> refCount = new ReferenceCount<MonoBehaviour, Object>();
         private System.Collections.Generic.Dictionary<Object, BulkObjectPool<GameObject>> objectPools = new System.Collections.Generic.Dictionary<Object, BulkObjectPool<GameObject>>();
+        private System.Collections.Generic.Dictionary<Object, GameObject> poolFolders = new System.Collections.Generic.Dictionary<Object, GameObject>();
 
         public ListBinderResourceManager()
         {
@@ -43,6 +44,7 @@ namespace FennoBex.UI
                 // across scene loads.
                 subFolder.transform.parent = null;
                 GameObject.DontDestroyOnLoad(subFolder);
+                poolFolders[prefabBase] = subFolder;
 
                 objectPools.Add(prefabBase, new BulkObjectPool<GameObject>(() =>
                 {
@@ -82,8 +84,8 @@ namespace FennoBex.UI
         {
             refCount.removeReference(listBinder, prefabBase);
 
-            // Pools for each prefab that purge hands back are disposed and dropped, so a later
-            // register builds a fresh pool.
+            // Pools for each prefab that purge hands back are disposed and dropped with their
+            // folders, so a later register builds a fresh pool.
             refCount.purge((objs) =>
             {
                 foreach (var obj in objs)
@@ -93,6 +95,8 @@ namespace FennoBex.UI
                     {
                         pool.dispose();
                         objectPools.Remove(obj);
+                        Object.Destroy(poolFolders[obj]);
+                        poolFolders.Remove(obj);
                     }
                 }
             });

@@ -56,6 +56,11 @@ namespace FennoBex.UI
             if(contentSeq != null) {
                 clear();
             }
+            // Only one sequence may drive this list, so the old registration is dropped before a
+            // new one is made or the list is left empty.
+            if(registration != null) {
+                registration.unregister();
+            }
             if(seq == null) {
                 return;
             }
@@ -71,11 +76,6 @@ namespace FennoBex.UI
 
             var changeHandler = new ChangeHandler<int, Map<string, object>>(handleAdded, handleRemove, handleUpdate);
 
-            // Only one sequence may drive this list, so the old registration is dropped before the
-            // new one is made.
-            if(registration != null) {
-                registration.unregister();
-            }
             registration = seq.register(batcher, changeHandler);
         }
 

@@ -22,6 +22,7 @@ namespace FennoBex.UI
 
         protected void Awake() {
             staticSubUIList.Clear();
+            subUIscope.clear();
             for (int i = 0; i < this.transform.childCount; i++) {
                 var child = transform.GetChild(i).gameObject;
                 staticSubUIList.Add(child);
@@ -64,7 +65,10 @@ namespace FennoBex.UI
         }
 
         protected void handleUpdate(int idx, Map<string, object> newValue, Map<string, object> oldValue) {
-            subUIscope [idx].setProperty(newValue);
+            // An entry past the last child has no slot to show it.
+            if(idx < subUIscope.count) {
+                subUIscope [idx].setProperty(newValue);
+            }
         }
 
         protected void handleAdded(int idx, Map<string, object> value) {
@@ -72,9 +76,11 @@ namespace FennoBex.UI
             // Every slot from idx onward is refilled, because the insert moved the entries after
             // it.
             for (int i = idx; i < contentSeq.count; i++) {
-                activateSubUI(i);
+                var go = activateSubUI(i);
 
-                subUIscope[i].setProperty(contentSeq[i]);
+                if(go != null) {
+                    subUIscope[i].setProperty(contentSeq[i]);
+                }
             }
         }
 
@@ -82,6 +88,9 @@ namespace FennoBex.UI
         {
             if(contentSeq != null) {
                 clear();
+            }
+            if(registration != null) {
+                registration.unregister();
             }
             if(seq == null) {
                 return;
@@ -96,9 +105,6 @@ namespace FennoBex.UI
 
             var changeHandler = new ChangeHandler<int, Map<string, object>>(handleAdded, handleRemove, handleUpdate);
 
-            if(registration != null) {
-                registration.unregister();
-            }
             // This registration has no batcher, so changes are applied one at a time.
             registration = seq.register(changeHandler);
 
