@@ -64,6 +64,10 @@ namespace Game.Tests.Library
             var ok = new ButtonElement();
             model.attachSubMap(title, "title");
             model.attachSubMap(ok, "okButton");
+            var hold = new ButtonElement();
+            int holds = 0;
+            hold["buttonDownCallback"] = new OnElementCallback((s, a) => holds++);
+            model.attachSubMap(hold, "holdButton");
             title.setTemplate("Score {score} of {best}");
             title["best"] = 10;
             ok["text"] = "OK";
@@ -72,6 +76,7 @@ namespace Game.Tests.Library
             var button = Child(root, "okButton", typeof(MonoScope), typeof(Selectable), typeof(UGUIButtonBinder));
             var label = Child(button, "label", typeof(Text), typeof(UGUITextBinder)).GetComponent<Text>();
             var binder = button.GetComponent<UGUIButtonBinder>();
+            var holdButton = Child(root, "holdButton", typeof(MonoScope), typeof(Selectable), typeof(UGUIHoldButtonBinder));
             var calls = new List<string>();
             ok.setLeftClick(() => calls.Add("left"));
             ok.setRightClick(() => calls.Add("right"));
@@ -99,6 +104,13 @@ namespace Game.Tests.Library
             binder.OnPointerClick(Click(PointerEventData.InputButton.Left));
             Assert.Equal(new[] { "left", "double", "right", "submit", "select" }, calls);
             Assert.Same(ok["leftClickCallback"], root.GetComponent<LandeRia>().getCallback("okButton.leftClickCallback"));
+
+            holdButton.GetComponent<UGUIHoldButtonBinder>().OnPointerDown(Click(PointerEventData.InputButton.Left));
+            StandInHost.Frame();
+            holdButton.GetComponent<Selectable>().interactable = false;
+            holdButton.GetComponent<UGUIHoldButtonBinder>().OnPointerUp(Click(PointerEventData.InputButton.Left));
+            StandInHost.Frame();
+            Assert.Equal(1, holds);   // the release ends the hold though the button is no longer interactable
 
             ok.enabled = false;
             Assert.False(button.activeSelf);
@@ -168,6 +180,13 @@ namespace Game.Tests.Library
             inputGo.GetComponent<UGUIInputFieldBinder>().OnPointerClick(Click(PointerEventData.InputButton.Left));
             Assert.Equal(new[] { "slider 4", "slider 7", "toggle False", "dropdown 0", "input typed", "input clicked" }, heard);
             Assert.Equal("typed", input.currentValue);
+            sliderBinder.resetMonitorProperties();
+            dropdownBinder.resetMonitorProperties();
+            sliderView.value = 9;
+            dropdownView.value = 1;
+            Assert.Equal(new[] { "slider 9", "dropdown 1" }, heard.Skip(6));
+            dropdown.setOptions(new List<string> { "d", "e" });
+            Assert.Equal(new[] { "d", "e" }, dropdownView.options.Select(o => o.text));
 
             slider.selectElement();
             Assert.Same(sliderView, Selectable.current);
@@ -255,8 +274,16 @@ namespace Game.Tests.Library
             items.removeAt(2);
             Assert.Equal(new[] { "x", "y" }, Shown(list));
             Assert.Equal(2, list.transform.childCount);   // a returned row goes back to its pool
-            rows.setSequence(new MutableSeq<TextElement>(new[] { Row("other") }));
+            items.bulk(() => { items.add(Row("z")); items.add(Row("w")); items[0] = Row("u"); });
+            Assert.Equal(new[] { "u", "y", "z" }, Shown(statics));   // more items than slots: the extra one is not shown
+            items.bulk(() => { items[3] = Row("v"); items[0] = Row("t"); });
+            Assert.Equal(new[] { "t", "y", "z" }, Shown(statics));
+            var other = new MutableSeq<TextElement>(new[] { Row("other") });
+            rows.setSequence(other);
             Assert.Equal(new[] { "other" }, Shown(list));
+            rows["list"] = null;
+            other.add(Row("late"));
+            Assert.Empty(Shown(list));
         }
 
         [Fact]
@@ -322,7 +349,8 @@ namespace Game.Tests.Library
             var keyedBinder = keyed.AddComponent<LocalizedTextBinder>();
             keyedBinder.messages = new List<LocalizedTextBinder.MessageData> { new LocalizedTextBinder.MessageData { key = "bye",
                 localizations = new List<LocalizedTextBinder.LocalizationData> {
-                    new LocalizedTextBinder.LocalizationData { language = SystemLanguage.English, text = "Bye {name}" } } } };
+                    new LocalizedTextBinder.LocalizationData { language = SystemLanguage.English, text = "Bye {name}" },
+                    new LocalizedTextBinder.LocalizationData { language = SystemLanguage.French, text = "Au revoir {name}", font = font } } } };
             var message = new TextElement();
             message["name"] = "Bob";
             model.attachSubMap(message, "message");
@@ -340,6 +368,17 @@ namespace Game.Tests.Library
             greeting["name"] = "Cy";
             Assert.Equal("Hi Cy", templated.GetComponent<Text>().text);
             Assert.Equal("Bonjour", plain.GetComponent<Text>().text);   // no English entry: left as it is
+
+            var image = picture.GetComponent<Image>();
+            var plainText = plain.GetComponent<Text>();
+            var keyedText = keyed.GetComponent<Text>();
+            plainText.text = "gone";
+            image.sprite = null;
+            foreach (var view in new[] { plain, picture, templated, keyed }) UnityEngine.Object.DestroyImmediate(view);
+            LocalizationController.instance.setLanguage(SystemLanguage.French);   // destroyed views no longer follow it
+            Assert.Equal("gone", plainText.text);
+            Assert.Null(image.sprite);
+            Assert.Null(keyedText.font);
         }
     }
 }
