@@ -65,7 +65,6 @@ namespace SynoRel.concurrent
 			this List<FutureWithProgress<A>> futures)
 		{
 			// Progress is the mean of all parts, e.g. 0.5 and 1.0 give 0.75.
-			if (futures.Count == 0) return success (new List<A> ());
 			return futures.reduce (r => r.ToList (), ps => ps.Sum () / futures.Count);
 		}
 
